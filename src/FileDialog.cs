@@ -500,7 +500,7 @@ namespace DialogForWPF
             {
                 ExtensionsCombo.Visibility = Visibility.Hidden;
             }
-            if (fm == FileDialogMode.OpenMode || FileDialogMode.FolderMode == fm)
+            if (fm == FileDialogMode.SingleOpenMode || FileDialogMode.FolderMode == fm)
             {
                 FileNameText.Visibility = Visibility.Visible;
             }
@@ -524,7 +524,7 @@ namespace DialogForWPF
         // 拡張子の設定
         private void SetExtensions()
         {
-            if (fm == FileDialogMode.OpenMode || FileDialogMode.MultiOpenMode == fm || FileDialogMode.WriteMode == fm)
+            if (fm == FileDialogMode.SingleOpenMode || FileDialogMode.MultiOpenMode == fm || FileDialogMode.WriteMode == fm)
             {
                 ExtensionsCombo.ItemsSource = extensions;
                 if (extensions.Count > 1 && FileDialogMode.WriteMode == fm)
@@ -774,7 +774,7 @@ namespace DialogForWPF
         {
             if (selected_path is null)
             {
-                if (fm == FileDialogMode.OpenMode || fm == FileDialogMode.FolderMode)
+                if (fm == FileDialogMode.SingleOpenMode || fm == FileDialogMode.FolderMode)
                 {
                     FileNameText.Content = "";
                 }
@@ -789,7 +789,7 @@ namespace DialogForWPF
             }
             else
             {
-                if (fm == FileDialogMode.OpenMode || fm == FileDialogMode.FolderMode)
+                if (fm == FileDialogMode.SingleOpenMode || fm == FileDialogMode.FolderMode)
                 {
                     FileNameText.Content = selected_path.Name;
                 }
@@ -813,7 +813,7 @@ namespace DialogForWPF
             // A fresh list on every press, so paths from an aborted earlier attempt never leak
             // into the result.
             selected_paths = new List<string>();
-            if (fm == FileDialogMode.OpenMode)
+            if (fm == FileDialogMode.SingleOpenMode)
             {
                 if (selected_path is null)
                 {
@@ -1130,7 +1130,7 @@ namespace DialogForWPF
         private void ChangeUnselectAll()
         {
             // In the multi-select modes the highlight is left as is when the folder changes.
-            if (fm == FileDialogMode.OpenMode || FileDialogMode.FolderMode == fm || FileDialogMode.WriteMode == fm)
+            if (fm == FileDialogMode.SingleOpenMode || FileDialogMode.FolderMode == fm || FileDialogMode.WriteMode == fm)
             {
                 foreach (ObjectPath op in new List<ObjectPath>(MergePaths()))
                 {
@@ -1293,7 +1293,7 @@ namespace DialogForWPF
             }
             var input_dialog = CreateInputDialog("新規フォルダー名を入力");
             
-            if(input_dialog.ShowDialog() == true && input_dialog .Result == WindowResult.Ok)
+            if(input_dialog.ShowDialog() == true && input_dialog .Result == WindowResult.OK)
             {
                 string folder_name = input_dialog.ContentText;
                 string path = $"{current_directory}{System.IO.Path.DirectorySeparatorChar}{folder_name}";
@@ -1354,7 +1354,7 @@ namespace DialogForWPF
             SolidColorBrush? color2 = Resources["Brush2"] as SolidColorBrush;
             // The dialog reuses this window's two opaque colours and alpha, so it matches the
             // theme set in the constructor.
-            MessageDialog dialog = new MessageDialog(color1.Color, color2.Color, opacity);
+            MessageDialog dialog = new MessageDialog(ButtonType.OK, color1.Color, color2.Color, opacity);
             {
                 dialog.WindowTitle = title;
                 dialog.ContentText = content;
@@ -1372,7 +1372,7 @@ namespace DialogForWPF
             bool ans = false;
             SolidColorBrush? color1 = Resources["Brush3"] as SolidColorBrush;
             SolidColorBrush? color2 = Resources["Brush2"] as SolidColorBrush;
-            MessageDialog dialog = new MessageDialog(color1.Color, color2.Color, opacity);
+            MessageDialog dialog = new MessageDialog(ButtonType.OK, color1.Color, color2.Color, opacity);
             {
                 dialog.WindowTitle = title;
                 dialog.ContentText = content;
@@ -1380,7 +1380,7 @@ namespace DialogForWPF
                 dialog.Relative = true;
             }
             bool? result = dialog.ShowDialog();
-            if (result == true && dialog.Result == WindowResult.Ok)
+            if (result == true && dialog.Result == WindowResult.OK)
             {
                 ans = true;
             }
@@ -1562,7 +1562,7 @@ namespace DialogForWPF
             }
             var input_dialog = CreateInputDialog(title, selected_path.Name);
 
-            if (input_dialog.ShowDialog() == true && input_dialog.Result == WindowResult.Ok)
+            if (input_dialog.ShowDialog() == true && input_dialog.Result == WindowResult.OK)
             {
                 string new_name = input_dialog.ContentText;
                 string old_extension = ObjectPath.GetExtension(selected_path.Path);
@@ -1730,7 +1730,7 @@ namespace DialogForWPF
                 string title = copy_path.IsFile ? $"新しいファイル名を入力" : $"新しいフォルダー名を入力";
                 InputDialog input_dialog = CreateInputDialog(title, copy_path.Name);
                 r = input_dialog.ShowDialog();
-                if (r != true || input_dialog.Result != WindowResult.Ok)
+                if (r != true || input_dialog.Result != WindowResult.OK)
                 {
                     return;
                 }

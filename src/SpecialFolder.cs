@@ -15,6 +15,7 @@ namespace DialogForWPF
 
     public enum ButtonType
     {
+        NONE,
         OK,
         OKCancel,
         YesNo,
