@@ -484,13 +484,6 @@ namespace DialogForWPF
             SetExtensions();
 
             SettingDataGrid();
-            // Together with the setter's own entry, this can place the starting folder twice in
-            // the history. AddMoveMentLog compares only the current index, so the duplicate stays
-            // as a step.
-            if (current_directory != string.Empty)
-            {
-                movement_log.Add(current_directory);
-            }
             if (safe_mode)
             {
                 EditButtonArea.Visibility = Visibility.Hidden;
@@ -846,7 +839,7 @@ namespace DialogForWPF
                 }
                 else if (!ObjectPath.DirectoryExists(selected_path.Path))
                 {
-                    ShowFileError(selected_path.Path);
+                    ShowDirectoryError(selected_path.Path);
                     return;
                 }
                 selected_paths.Add(selected_path.Path);
@@ -1208,6 +1201,7 @@ namespace DialogForWPF
                 if (movement_log.Count > 1)
                 {
                     movement_log.RemoveAt(movement_index);
+                    movement_index--;
                 }
             }
             else
@@ -1250,7 +1244,7 @@ namespace DialogForWPF
         {
             if (!ObjectPath.DirectoryExists(current_directory))
             {
-                ShowFileError(current_directory);
+                ShowDirectoryError(current_directory);
                 return;
             }
             // The folder is reloaded first so the star and listing match the disk before toggling.
@@ -1485,9 +1479,8 @@ namespace DialogForWPF
                 {
                     try
                     {
-                        // Without the recursive flag, Directory.Delete removes only empty folders.
-                        // Anything else lands in the catch.
-                        System.IO.Directory.Delete(selected_path.Path);
+                        // ゴミ箱へ移動
+                        FileSystem.DeleteDirectory(selected_path.Path, UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
                     }
                     catch
                     {
