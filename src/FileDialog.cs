@@ -1957,7 +1957,7 @@ namespace DialogForWPF
         {
             BitmapImage image = new BitmapImage();
             image.BeginInit();                          // 初期化の開始
-            image.CacheOption = BitmapCacheOption.Default;           // メモリへのキャッシュ方法
+            image.CacheOption = BitmapCacheOption.OnLoad;            // メモリへのキャッシュ方法
             image.CreateOptions = BitmapCreateOptions.DelayCreation;  // 分割読み込み
             image.UriSource = new Uri(path, UriKind.Absolute);        //イメージファイルの場所を指定
             // Rotation must be set between BeginInit and EndInit for it to take effect.
@@ -1976,7 +1976,7 @@ namespace DialogForWPF
             string orientationQuery = "/app1/ifd/exif:{uint=274}";
             // EXIF orientation values 3, 6 and 8 map to 180°, 90° and 270° turns. Other values
             // leave the image unrotated.
-            if (md.ContainsQuery(orientationQuery))
+            if (md != null && md.ContainsQuery(orientationQuery))
             {
                 switch (Convert.ToUInt32(md.GetQuery(orientationQuery)))
                 {
