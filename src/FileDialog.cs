@@ -162,7 +162,7 @@ namespace DialogForWPF
                 // adds exactly one separator between folder and name, so "C:\" is kept as "C:".
                 current_directory = current_directory.TrimEnd(System.IO.Path.DirectorySeparatorChar);
                 // Only the very first successful or failed set seeds the history. Later moves go
-                // through AddMoveMentLog, so movement_index 0 always refers to this entry.
+                // through AddMovementLog, so movement_index 0 always refers to this entry.
                 if (movement_log.Count == 0)
                 {
                     movement_log.Add(current_directory);
@@ -723,9 +723,9 @@ namespace DialogForWPF
         {
             // 返り値
             bool ans = false;
-            var cestem_dialog = CreateYesNoDialog("確認", $" \"{op.Name}\"を\nお気に入りから外しますか？");
-            bool? result = cestem_dialog.ShowDialog();
-            if (result == true && cestem_dialog.Result == WindowResult.Yes)
+            var yesno_dialog = CreateYesNoDialog("確認", $" \"{op.Name}\"を\nお気に入りから外しますか？");
+            bool? result = yesno_dialog.ShowDialog();
+            if (result == true && yesno_dialog.Result == WindowResult.Yes)
             {
                 ans = true;
             }
@@ -1027,7 +1027,7 @@ namespace DialogForWPF
                 return;
             }
             CurrentDirectory = parent.FullName;
-            AddMoveMentLog(current_directory);
+            AddMovementLog(current_directory);
         }
 
         // ディレクトリを降りる
@@ -1042,7 +1042,7 @@ namespace DialogForWPF
                 }
                 // A click on a file row leaves the folder unchanged. The log call then adds
                 // nothing because the entry matches the current one.
-                AddMoveMentLog(current_directory);
+                AddMovementLog(current_directory);
             }
         }
 
@@ -1146,7 +1146,7 @@ namespace DialogForWPF
         }
 
         // バック用のログ追加
-        private void AddMoveMentLog(string directory)
+        private void AddMovementLog(string directory)
         {
             // The history works like a browser's: moving somewhere new while stepped back drops
             // the forward entries. For example, log [A,B,C] at index 0 and moving to D gives [A,D]
@@ -1221,7 +1221,7 @@ namespace DialogForWPF
             string text = CurrentPathText.Text;
             // The path box text is used, so a path typed by hand is opened on reload.
             CurrentDirectory = text;
-            AddMoveMentLog(current_directory);
+            AddMovementLog(current_directory);
         }
 
         private void ChangedExtension(object sender, SelectionChangedEventArgs e)
@@ -1450,9 +1450,9 @@ namespace DialogForWPF
                 }
                 return;
             }
-            var yesno_cestem_dialog = CreateYesNoDialog("確認", $"\"{selected_path.Path}\"を削除しますか？");
-            bool? result = yesno_cestem_dialog.ShowDialog();
-            if (result == true && yesno_cestem_dialog.Result == WindowResult.Yes)
+            var yesno_dialog = CreateYesNoDialog("確認", $"\"{selected_path.Path}\"を削除しますか？");
+            bool? result = yesno_dialog.ShowDialog();
+            if (result == true && yesno_dialog.Result == WindowResult.Yes)
             {
                 if (!CheckExistSelectedPath())
                 {

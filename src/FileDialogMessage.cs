@@ -23,11 +23,8 @@ namespace DialogForWPF
         public const string INPUT_RENAME_FILENAME = "新しいファイル名を入力";
         public const string INPUT_RENAME_FOLDERNAME = "新しいフォルダー名を入力";
 
-        /// <summary>
-        /// CANNOI_ is spelt as it stands here; callers refer to the constant by this exact name.
-        /// </summary>
         public const string CANNOT_SELECT_FILE_WHEN_MULTI = "複数フォルダー選択モードではファイルを選択できません";
-        public const string CANNOI_SELECT_FOLDER_WHEN_MULTI = "複数ファイル選択モードではフォルダーを選択できません";
+        public const string CANNOT_SELECT_FOLDER_WHEN_MULTI = "複数ファイル選択モードではフォルダーを選択できません";
         public const string DIDNT_SELECT_FILE = "ファイルが選択されていません";
         public const string SELECT_FOLDER = "フォルダーが選択されています";
         public const string DIDNT_SELECT_FOLDER = "フォルダーが選択されていません";

@@ -223,7 +223,7 @@ namespace DialogForWPF
             // and does not stack, because Loaded fires once per window.
             if (this.buttontype == ButtonType.NONE)
             {
-                this.MouseLeftButtonDown += (ao, ap) => { this.DragMove(); };//ドラッグ移動
+                this.MouseLeftButtonDown += (_, _) => { this.DragMove(); };//ドラッグ移動
             }
 
             // The same placement rules as InputDialog, with an extra owner-corner case that

@@ -124,11 +124,11 @@ namespace DialogForWPF
         /// The extension must match exactly, including the leading dot and letter case; ".TXT" does
         /// not match ".txt". Files come first here, and folders are never filtered.
         /// </summary>
-        public static List<ObjectPath> GetFiles(string path, string extention)
+        public static List<ObjectPath> GetFiles(string path, string extension)
         {
             List<ObjectPath> returnvalue = new List<ObjectPath>();
             foreach (string item in System.IO.Directory.GetFiles(path))
-                if (System.IO.Path.GetExtension(item) == extention)
+                if (System.IO.Path.GetExtension(item) == extension)
                     returnvalue.Add(new ObjectPath(item));
 
             foreach (string item in System.IO.Directory.GetDirectories(path))
