@@ -399,7 +399,7 @@ namespace DialogForWPF
             if (fm == FileDialogMode.FolderMode || fm == FileDialogMode.MultiFolderMode)
             {
                 // In folder modes files are hidden regardless of the extension choice.
-                paths = new ObservableCollection<ObjectPath>(paths.Where(x => !x.IsFile).Select(x => x));
+                paths = new ObservableCollection<ObjectPath>(paths.Where(x => !x.IsFile));
             }
             else if (extension != null)
             {
@@ -430,7 +430,7 @@ namespace DialogForWPF
                     paths = new ObservableCollection<ObjectPath>(tmp);
                     return;
                 }
-                paths = new ObservableCollection<ObjectPath>(paths.Where(x => x.Extension == extension || !x.IsFile).Select(x => x));
+                paths = new ObservableCollection<ObjectPath>(paths.Where(x => x.Extension == extension || !x.IsFile));
             }
         }
 
@@ -888,7 +888,7 @@ namespace DialogForWPF
                     // prompt counts as No.
                     if (ObjectPath.ObjectExists(write_path))
                     {
-                        var yesno_dialog = CreateYesNoDialog("確認", $"ファイルがすでに存在します 上書きしますか？");
+                        var yesno_dialog = CreateYesNoDialog("確認", "ファイルがすでに存在します 上書きしますか？");
                         bool? ans = yesno_dialog.ShowDialog();
                         if (ans != true || yesno_dialog.Result != WindowResult.Yes)
                         {
@@ -1109,8 +1109,7 @@ namespace DialogForWPF
         {
             // Clears Selected on every other visible object in the listing and both sidebars,
             // keeping only the entries whose path equals op's.
-            List<ObjectPath> tmp_s = new List<ObjectPath>(MergePaths());
-            foreach (ObjectPath path in tmp_s)
+            foreach (ObjectPath path in MergePaths())
             {
                 if (path.Path != op.Path)
                 {
@@ -1125,7 +1124,7 @@ namespace DialogForWPF
             // In the multi-select modes the highlight is left as is when the folder changes.
             if (fm == FileDialogMode.SingleOpenMode || FileDialogMode.FolderMode == fm || FileDialogMode.WriteMode == fm)
             {
-                foreach (ObjectPath op in new List<ObjectPath>(MergePaths()))
+                foreach (ObjectPath op in MergePaths())
                 {
                     op.Selected = false;
                 }
@@ -1218,9 +1217,8 @@ namespace DialogForWPF
 
         private void ReloadDirectory()
         {
-            string text = CurrentPathText.Text;
             // The path box text is used, so a path typed by hand is opened on reload.
-            CurrentDirectory = text;
+            CurrentDirectory = CurrentPathText.Text;
             AddMovementLog(current_directory);
         }
 
@@ -1333,8 +1331,7 @@ namespace DialogForWPF
             }
             else if (ObjectPath.ObjectExists(path))
             {
-                string text = $"\"{path}\"はすでに存在します";
-                ShowMessage("注意", text);
+                ShowMessage("注意", $"\"{path}\"はすでに存在します");
                 return false;
             }
             return true;
@@ -1501,8 +1498,7 @@ namespace DialogForWPF
         {
             if (!ObjectPath.ObjectExists(selected_path.Path))
             {
-                string text = $"選択ファイル\"{selected_path.Path}\"が存在しません";
-                ShowMessage("警告", text);
+                ShowMessage("警告", $"選択ファイル\"{selected_path.Path}\"が存在しません");
                 return false;
             }
             return true;
@@ -1663,7 +1659,7 @@ namespace DialogForWPF
                 if (!ObjectPath.ObjectExists(copy_path.Path))
                 {
                     string message = copy_path.IsFile ? $"コピー元のファイル\"{copy_path.Path}\"が存在しません": $"コピー元のフォルダー\"{copy_path.Path}\"が存在しません" ;
-                    ShowMessage("警告",$"{message}");
+                    ShowMessage("警告", message);
                     return;
                 }
             }
@@ -1677,7 +1673,7 @@ namespace DialogForWPF
                 if (!ObjectPath.ObjectExists(copy_path.Path))
                 {
                     string message = copy_path.IsFile ? $"切り取り元のファイル\"{copy_path.Path}\"が存在しません" : $"切り取り元のフォルダー\"{copy_path.Path}\"が存在しません";
-                    ShowMessage("警告", $"{message}");
+                    ShowMessage("警告", message);
                     return;
                 }
             }
@@ -1701,8 +1697,7 @@ namespace DialogForWPF
             // and only for files.
             while (ObjectPath.ObjectExists(paste_path))
             {
-                string tmp = $"\"{paste_path}\"はすでに存在します";
-                bool? r = ShowMessage("注意", tmp);
+                bool? r = ShowMessage("注意", $"\"{paste_path}\"はすでに存在します");
                 // 機能中止
                 if (r == false)
                 {
@@ -1720,7 +1715,7 @@ namespace DialogForWPF
                         break;
                     }
                 }
-                string title = copy_path.IsFile ? $"新しいファイル名を入力" : $"新しいフォルダー名を入力";
+                string title = copy_path.IsFile ? "新しいファイル名を入力" : "新しいフォルダー名を入力";
                 InputDialog input_dialog = CreateInputDialog(title, copy_path.Name);
                 r = input_dialog.ShowDialog();
                 if (r != true || input_dialog.Result != WindowResult.OK)
@@ -1741,7 +1736,7 @@ namespace DialogForWPF
                 if (!ObjectPath.ObjectExists(copy_path.Path))
                 {
                     string message = copy_path.IsFile ? $"コピー元のファイル\"{copy_path.Path}\"が存在しません" : $"コピー元のフォルダー\"{copy_path.Path}\"が存在しません";
-                    ShowMessage("警告", $"{message}");
+                    ShowMessage("警告", message);
                     return;
                 }
                 ReleaseImage();
@@ -1779,7 +1774,7 @@ namespace DialogForWPF
                 if (!ObjectPath.ObjectExists(copy_path.Path))
                 {
                     string message = copy_path.IsFile ? $"切り取り元のファイル\"{copy_path.Path}\"が存在しません" : $"切り取り元のフォルダー\"{copy_path.Path}\"が存在しません";
-                    ShowMessage("警告", $"{message}");
+                    ShowMessage("警告", message);
                     return;
                 }
                 ReleaseImage();
