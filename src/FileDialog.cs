@@ -32,7 +32,7 @@ namespace DialogForWPF
 
         // 拡張子
         private SortedDictionary<string, string> extensions = new SortedDictionary<string, string>{
-                            {"( * )", "*"}
+                            {wild_selector, wild_card}
         };
 
         const string wild_card = "*";
